@@ -521,6 +521,7 @@ namespace Printer_Wizard
 		{
 
 			rdoLocal.Checked = true;
+			cboPrinterSelect.Items.Clear();
 			if (isPrinterInstalled("DTC400"))
 			{
 				cboPrinterSelect.Items.Add("DTC400 Card Printer");
@@ -537,9 +538,9 @@ namespace Printer_Wizard
 			{
 				cboPrinterSelect.Items.Add("HDP600 CR100 Card Printer");
 			}
-			// Setting the index raises SelectedIndexChanged, which loads the paths for the first
-			// model found.
-			cboPrinterSelect.SelectedIndex = 0;
+			// Setting the index raises SelectedIndexChanged, which loads the paths for the model in
+			// use, or for the first model found while none is in use.
+			cboPrinterSelect.SelectedIndex = m_Printer == "" ? 0 : cboPrinterSelect.Items.IndexOf(m_Printer);
 		}
 
  		private void wizLocalPrinter_BeforeMoveNext(object sender, System.ComponentModel.CancelEventArgs e)
