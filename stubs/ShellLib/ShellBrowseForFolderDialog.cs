@@ -22,8 +22,8 @@ namespace ShellLib
 
 		public class IUnknownEventArgs : EventArgs
 		{
-			public readonly IntPtr hwnd, iunknown;
-			public IUnknownEventArgs(IntPtr hwnd, IntPtr iunknown) { this.hwnd = hwnd; this.iunknown = iunknown; }
+			public readonly IntPtr iunknown;
+			public IUnknownEventArgs(IntPtr iunknown) { this.iunknown = iunknown; }
 		}
 
 		public class SelChangedEventArgs : EventArgs
@@ -34,9 +34,8 @@ namespace ShellLib
 
 		public class ValidateFailedEventArgs : EventArgs
 		{
-			public readonly IntPtr hwnd;
 			public readonly string invalidSel;
-			public ValidateFailedEventArgs(IntPtr hwnd, string invalidSel) { this.hwnd = hwnd; this.invalidSel = invalidSel; }
+			public ValidateFailedEventArgs(string invalidSel) { this.invalidSel = invalidSel; }
 		}
 
 		public delegate void InitializedHandler(ShellBrowseForFolderDialog sender, InitializedEventArgs args);
@@ -101,7 +100,7 @@ namespace ShellLib
 					if (OnInitialized != null)
 						OnInitialized(this, new InitializedEventArgs(form.Handle));
 					if (OnIUnknown != null)
-						OnIUnknown(this, new IUnknownEventArgs(form.Handle, IntPtr.Zero));
+						OnIUnknown(this, new IUnknownEventArgs(IntPtr.Zero));
 				};
 				path.TextChanged += delegate
 				{
