@@ -115,12 +115,11 @@ namespace Printer_Wizard.Tests
 			Directory.Delete(WmiData, true);
 		}
 
-		static string InstallDriver(string model, string inf)
+		static void InstallDriver(string model, string inf)
 		{
 			string folder = Path.Combine(Garderio, "Printer Driver Software", model, "InstallNT");
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, inf), "");
-			return Path.Combine(folder, inf);
 		}
 
 		static Process RunDriver(string scenario, string model)

@@ -187,7 +187,7 @@ namespace Divelements.WizardFramework
 		public string IntroductionText
 		{
 			get { return PageText; }
-			set { PageText = value; Invalidate(); }
+			set { PageText = value; }
 		}
 	}
 
@@ -196,7 +196,7 @@ namespace Divelements.WizardFramework
 		public string FinishText
 		{
 			get { return PageText; }
-			set { PageText = value; Invalidate(); }
+			set { PageText = value; }
 		}
 	}
 
@@ -208,12 +208,6 @@ namespace Divelements.WizardFramework
 			base.OnPaint(e);
 			e.Graphics.DrawIcon(SystemIcons.Information, new Rectangle(0, 0, 32, 32));
 			e.Graphics.DrawString(Text, Font, Brushes.Black, new RectangleF(40, 0, Width - 40, Height));
-		}
-
-		protected override void OnTextChanged(EventArgs e)
-		{
-			base.OnTextChanged(e);
-			Invalidate();
 		}
 	}
 }
