@@ -781,7 +781,8 @@ namespace Printer_Wizard
 			}
 			catch( System.Exception except) 
 			{ 
-				System.Console.WriteLine(except.Message);
+				MessageBox.Show("An error occurred adding the Printer. \n" + except.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				wizard1.SelectedPage = m_ConnectionType == "Net" ? wizNetworkPrinter : wizLocalPrinter;
 				return false;
 			}
 		}
@@ -841,7 +842,8 @@ namespace Printer_Wizard
 			}
 			catch( System.Exception except) 
 			{ 
-				System.Console.WriteLine(except.Message);
+				MessageBox.Show("An error occurred adding the port monitor. \n" + except.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				wizard1.SelectedPage = wizNetworkPrinter;
 				return -1;
 			}
 		}

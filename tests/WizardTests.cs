@@ -67,7 +67,9 @@ namespace Printer_Wizard.Tests
 
 	/// <summary>
 	/// Runs the wizard in a process of its own for what ends the process or starts another:
-	/// "cancel", "finish" (a local install, then Finish) and "help" (the IP-address help link).
+	/// "cancel", "finish" (a local install, then Finish) and "help" (the IP-address help link);
+	/// and for an install that can't load the installer library: "local" or "ip" installs, then
+	/// prints the message's title and the page that the wizard is on.
 	/// </summary>
 	static class Driver
 	{
@@ -89,6 +91,16 @@ namespace Printer_Wizard.Tests
 				LinkLabel link = run.Find<LinkLabel>("linkIPAddressHelp");
 				typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 					.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+			}
+			if (args[0] == "local" || args[0] == "ip")
+			{
+				run.Click(WizardRun.Next);
+				if (args[0] == "ip")
+					run.Find<RadioButton>("rdoNetwork").PerformClick();
+				run.Click(WizardRun.Next);
+				run.Find<TextBox>("txtIPAddress").Text = "127.0.0.1";
+				run.Click(WizardRun.Next);
+				Console.WriteLine(run.Dialog.Text + ": " + run.Wizard.SelectedPage.Text);
 			}
 		}
 	}
@@ -122,11 +134,13 @@ namespace Printer_Wizard.Tests
 			File.WriteAllText(Path.Combine(folder, inf), "");
 		}
 
-		static Process RunDriver(string scenario, string model)
+		static Process RunDriver(string scenario, string model, string folder = null)
 		{
+			folder = folder ?? AppDomain.CurrentDomain.BaseDirectory;
 			ProcessStartInfo start = new ProcessStartInfo(Process.GetCurrentProcess().MainModule.FileName,
-				"\"" + typeof(Driver).Assembly.Location + "\" " + scenario + " \"" + model + "\"");
+				"\"" + Path.Combine(folder, Path.GetFileName(typeof(Driver).Assembly.Location)) + "\" " + scenario + " \"" + model + "\"");
 			start.UseShellExecute = false;
+			start.WorkingDirectory = folder;
 			start.RedirectStandardOutput = true;
 			start.EnvironmentVariables["windir"] = AppDomain.CurrentDomain.BaseDirectory;
 			return Process.Start(start);
@@ -203,6 +217,17 @@ namespace Printer_Wizard.Tests
 			run.Click(WizardRun.Next);
 			Assert.Equal("Error", run.Dialog.Text);
 			Assert.Equal("Select a Printer Port", PageText);
+
+			// Without the installer library, a local install and an install by IP address show a
+			// message and go back to the port page too.
+			string noLibrary = Path.Combine(Path.GetTempPath(), "Printer_Wizard.Tests.nolib");
+			Directory.CreateDirectory(noLibrary);
+			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+				if (Path.GetFileName(file) != "libfgfInst.so")
+					File.Copy(file, Path.Combine(noLibrary, Path.GetFileName(file)), true);
+			Assert.EndsWith("Error: Select a Printer Port", RunDriver("local", "", noLibrary).StandardOutput.ReadToEnd().Trim());
+			Assert.EndsWith("Error: Specify a Printer", RunDriver("ip", "", noLibrary).StandardOutput.ReadToEnd().Trim());
+			Directory.Delete(noLibrary, true);
 		}
 
 		[Fact]
