@@ -917,6 +917,7 @@ namespace Printer_Wizard
 					if (txtNetLocation.Text != "")
 					{
 						addUNCPrinter(txtNetLocation.Text);
+						wizard1.SelectedPage = finishPage1;
 					}
 					else
 					{

@@ -273,8 +273,6 @@ namespace Printer_Wizard.Tests
 
 			path.Text = "\\\\server\\printer";
 			run.Click(WizardRun.Next);
-			Assert.Equal("Installing Printer", PageText);
-			run.Click(WizardRun.Next);
 			Assert.IsType<FinishPage>(run.Wizard.SelectedPage);
 		}
 
