@@ -562,6 +562,8 @@ namespace Printer_Wizard
 			{
 				cboPorts.Items.Add(mo.Properties["Name"].Value.ToString() + ":");
 			}
+			queryCollection.Dispose();
+			searcher.Dispose();
 			cboPorts.SelectedIndex = 0;
 		}
 
@@ -584,6 +586,7 @@ namespace Printer_Wizard
 			IntPtr punkFolderFilterSite;
 			Marshal.QueryInterface(args.iunknown, ref ShellLib.ShellGUIDs.IID_IFolderFilterSite, out punkFolderFilterSite);
 			object obj = Marshal.GetTypedObjectForIUnknown(punkFolderFilterSite, ShellLib.ShellFunctions.GetFolderFilterSiteType());
+			Marshal.Release(punkFolderFilterSite);
 			ShellLib.IFolderFilterSite FilterSite = (ShellLib.IFolderFilterSite) obj;
 
 			ShellLib.FilterByExtension Filter = new ShellLib.FilterByExtension();

@@ -8,7 +8,7 @@ using System.IO;
 
 namespace System.Management
 {
-	public class ManagementObjectSearcher
+	public class ManagementObjectSearcher : System.ComponentModel.Component
 	{
 		private string queryString;
 
@@ -33,8 +33,12 @@ namespace System.Management
 		}
 	}
 
-	public class ManagementObjectCollection : List<ManagementObject>
+	public class ManagementObjectCollection : List<ManagementObject>, IDisposable
 	{
+		public void Dispose()
+		{
+			Clear();
+		}
 	}
 
 	public class ManagementObject
