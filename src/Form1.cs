@@ -919,8 +919,16 @@ namespace Printer_Wizard
 				{
 					if (txtNetLocation.Text != "")
 					{
-						addUNCPrinter(txtNetLocation.Text);
-						wizard1.SelectedPage = finishPage1;
+						try
+						{
+							addUNCPrinter(txtNetLocation.Text);
+							wizard1.SelectedPage = finishPage1;
+						}
+						catch( System.Exception except) 
+						{ 
+							MessageBox.Show("An error occurred connecting to the Printer. \n" + except.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							wizard1.SelectedPage = wizNetworkPrinter;
+						}
 					}
 					else
 					{

@@ -68,8 +68,8 @@ namespace Printer_Wizard.Tests
 	/// <summary>
 	/// Runs the wizard in a process of its own for what ends the process or starts another:
 	/// "cancel", "finish" (a local install, then Finish) and "help" (the IP-address help link);
-	/// and for an install that can't load the installer library: "local" or "ip" installs, then
-	/// prints the message's title and the page that the wizard is on.
+	/// and for an install that can't load the installer libraries: "local", "ip" or "unc" (a shared
+	/// printer) installs, then prints the message's title and the page that the wizard is on.
 	/// </summary>
 	static class Driver
 	{
@@ -92,13 +92,16 @@ namespace Printer_Wizard.Tests
 				typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 					.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
 			}
-			if (args[0] == "local" || args[0] == "ip")
+			if (args[0] == "local" || args[0] == "ip" || args[0] == "unc")
 			{
 				run.Click(WizardRun.Next);
-				if (args[0] == "ip")
+				if (args[0] != "local")
 					run.Find<RadioButton>("rdoNetwork").PerformClick();
 				run.Click(WizardRun.Next);
+				if (args[0] == "unc")
+					run.Find<RadioButton>("rdoUNC").PerformClick();
 				run.Find<TextBox>("txtIPAddress").Text = "127.0.0.1";
+				run.Find<TextBox>("txtNetLocation").Text = "\\\\server\\printer";
 				run.Click(WizardRun.Next);
 				Console.WriteLine(run.Dialog.Text + ": " + run.Wizard.SelectedPage.Text);
 			}
@@ -218,15 +221,16 @@ namespace Printer_Wizard.Tests
 			Assert.Equal("Error", run.Dialog.Text);
 			Assert.Equal("Select a Printer Port", PageText);
 
-			// Without the installer library, a local install and an install by IP address show a
-			// message and go back to the port page too.
+			// Without the installer libraries, a local install, an install by IP address and a
+			// connection to a shared printer show a message and go back to the port page too.
 			string noLibrary = Path.Combine(Path.GetTempPath(), "Printer_Wizard.Tests.nolib");
 			Directory.CreateDirectory(noLibrary);
 			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
-				if (Path.GetFileName(file) != "libfgfInst.so")
+				if (Path.GetFileName(file) != "libfgfInst.so" && Path.GetFileName(file) != "PRNADMINLib.dll")
 					File.Copy(file, Path.Combine(noLibrary, Path.GetFileName(file)), true);
 			Assert.EndsWith("Error: Select a Printer Port", RunDriver("local", "", noLibrary).StandardOutput.ReadToEnd().Trim());
 			Assert.EndsWith("Error: Specify a Printer", RunDriver("ip", "", noLibrary).StandardOutput.ReadToEnd().Trim());
+			Assert.EndsWith("Error: Specify a Printer", RunDriver("unc", "", noLibrary).StandardOutput.ReadToEnd().Trim());
 			Directory.Delete(noLibrary, true);
 		}
 
