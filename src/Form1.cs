@@ -902,11 +902,11 @@ namespace Printer_Wizard
 				{
 					if (txtIPAddress.Text != "")
 					{
-						int x;
-						x = addPort(txtIPAddress.Text);
+						int portResult;
+						portResult = addPort(txtIPAddress.Text);
 						// 1 from addPort means a port with this address already exists; it is
 						// reused rather than treated as an error.
-						if (x ==0 || x==1)
+						if (portResult ==0 || portResult==1)
 						{
 							if (addPrinter("DORSALIA::" + txtIPAddress.Text))
 							{
