@@ -69,9 +69,9 @@ namespace Printer_Wizard
 		}
 
 		[DllImport("fgfInst.dll")]
-		public static extern int fnInstallPrinter(IntPtr Handle, ref PRINTERPROPS fn);
+		public static extern int fnInstallPrinter(IntPtr Handle, ref PRINTERPROPS printerProps);
 		[DllImport("fgfInst.dll")]
-		public static extern int fnAddGarderioTcpPort(IntPtr Handle, ref PORTMONPROPS fn);
+		public static extern int fnAddGarderioTcpPort(IntPtr Handle, ref PORTMONPROPS portMonProps);
 
 		public string m_DriverPath = "";
 		public string m_InfFile = "";
