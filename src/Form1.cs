@@ -806,7 +806,6 @@ namespace Printer_Wizard
 
 			portMonProps.pMonitorName = "Garderio TCP/IP Printer Port";
 			portMonProps.pPortName = "DORSALIA::" + strHostName;
-			// The dll is always given 5400 as the port number.
 			portMonProps.iPort = 5400;  //always use 5400 for the port number.
 			portMonProps.pHostName = strHostName;
 
